@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Prism.Events;
 using System;
 using System.Windows;
 using System.Windows.Controls;

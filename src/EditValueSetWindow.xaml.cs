@@ -1,4 +1,3 @@
-using Prism.Events;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

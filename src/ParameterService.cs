@@ -16,7 +16,7 @@ namespace MCenterPListSave
         /// <summary>
         /// タブ選択肢
         /// </summary>
-        public static (string[], string) PlaylistSaveFolders = (new string[] { Setting.DesktopPlaylistPath }, Setting.DesktopPlaylistPath);
+        public static (string[], string example) PlaylistSaveFolders = (new string[] { Setting.DesktopPlaylistPath }, Setting.DesktopPlaylistPath);
 
         /// <summary>
         /// Minimum size for the song list, usage and log windows. The main window uses its own
@@ -94,7 +94,7 @@ namespace MCenterPListSave
             string infPath = Path.Combine(Setting.AppFolder, Setting.InfFileName);
 
             // 保存数値ファイルに情報を書き込む
-            using (StreamWriter sw = new StreamWriter(infPath, false, Encoding.UTF8))
+            using (StreamWriter sw = new StreamWriter(infPath, false, System.Text.Encoding.UTF8))
             using (JsonTextWriter writer = new JsonTextWriter(sw))
             {
                 // Indented output keeps the settings file readable by hand.
@@ -138,7 +138,7 @@ namespace MCenterPListSave
             {
                 // 保存数値ファイルを読み込む
                 using (FileStream fs = new FileStream(infPath, FileMode.Open))
-                using (StreamReader sr = new StreamReader(fs, Encoding.UTF8))
+                using (StreamReader sr = new StreamReader(fs, System.Text.Encoding.UTF8))
                 using (JsonTextReader reader = new JsonTextReader(sr))
                 {
                     JsonSerializer serializer = new JsonSerializer();

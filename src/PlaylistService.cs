@@ -11,7 +11,7 @@ namespace MCenterPListSave
 {
     public class PlaylistService
     {
-        public static List<(string, string, List<SongInfo>)> PlaylistInfos; //プレイリスト情報（プレイリスト名, 作成日, 曲情報リスト）
+        public static List<(string plistName, string fullPath, List<SongInfo> songInfo)> PlaylistInfos; //プレイリスト情報（プレイリスト名, 作成日, 曲情報リスト）
         public static ObservableCollection<PlaylistUnit> PlaylistUnits;  //表示用プレイリストのリスト
         public static int ArtistMaxCount = 3;   //曲ごとに表示する最大アーティスト数
 
