@@ -13,11 +13,11 @@ namespace MCenterPListSave
         //  自らのメゾッド（オーバースタイルに実装）
         public static MessageBoxResult Show(Window owner, string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
         {
-            // A minimized owner has no useful rectangle to centre on, so the plain MessageBox is
-            // used.
-            if (owner.WindowState == WindowState.Minimized)
+            // A minimized owner, or one with no window yet, has no useful rectangle to centre on,
+            // so the plain MessageBox is used.
+            if (owner.WindowState == WindowState.Minimized || PresentationSource.FromVisual(owner) == null)
             {
-                //  オーナーが最小化されている場合は表示位置が不定となるので、
+                //  オーナーが最小化されているか、まだ表示されていない場合は表示位置が不定となるので、
                 //  位置フックを行わないオリジナルのMessageBoxを表示する。
                 return MessageBox.Show(owner, messageBoxText, caption, button, icon);
             }

@@ -46,6 +46,20 @@ namespace MCenterPListSave
             MakeValueSetSubMenu();
         }
 
+        /// <summary>
+        /// ウィンドウのロード（起動時の処理をViewModelで実行）
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void MainWindow_Loaded(object sender, RoutedEventArgs e)
+        {
+            var loadedCommand = ((MainWindowViewModel)DataContext).LoadedCommand;
+            if (loadedCommand.CanExecute())
+            {
+                loadedCommand.Execute();
+            }
+        }
+
         #region フィールド
         private readonly Dictionary<Direction, string> directionStr = new Dictionary<Direction, string>()
         {
