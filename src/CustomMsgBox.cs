@@ -45,10 +45,13 @@ namespace MCenterPListSave
             IntPtr hInstance = WinAPI.GetWindowLong(((System.Windows.Interop.HwndSource)System.Windows.PresentationSource.FromVisual(ownerWindow)).Handle, -6);
             //  対象スレッドの識別子
             IntPtr threadID = WinAPI.GetCurrentThreadId();
-            //  WH_CBTフックを登録する
-            hHook = WinAPI.SetWindowsHookEx(5, HookProc, hInstance, threadID);
+            //  WH_CBTフックを登録する（デリゲートはMessageBoxが閉じるまでGCに回収させない）
+            WinAPI.HOOKPROC hookProc = HookProc;
+            hHook = WinAPI.SetWindowsHookEx(5, hookProc, hInstance, threadID);
             //  オリジナルのMessageBoxを表示
-            return MessageBox.Show(ownerWindow, messageBoxText, caption, button, icon);
+            MessageBoxResult result = MessageBox.Show(ownerWindow, messageBoxText, caption, button, icon);
+            GC.KeepAlive(hookProc);
+            return result;
         }
 
         //  位置フックの処理

@@ -38,10 +38,15 @@ namespace MCenterPListSave {
             catch (System.Exception) {
                 return "";
             }
-            // This assumes the _private.library path exists. If it does not, the dynamic access
-            // fails at runtime, and that failure is not caught here.
-            var root = mcenterJson._private.library;
-            string maybeSongStorageFolder = root.package_root_dir;
+            string maybeSongStorageFolder;
+            try {
+                var root = mcenterJson._private.library;
+                maybeSongStorageFolder = root.package_root_dir;
+            }
+            catch (System.Exception) {
+                // _private.library が無い場合も空文字を返す
+                return "";
+            }
             if (string.IsNullOrWhiteSpace(maybeSongStorageFolder)) {
                 return "";
             }

@@ -380,7 +380,7 @@ namespace MCenterPListSave
                     MessageBoxButton.OK,
                     MessageBoxImage.None);
             }
-            Mouse.OverrideCursor = Cursors.Arrow;
+            Mouse.OverrideCursor = null;
         }
         #endregion
 
@@ -703,7 +703,7 @@ namespace MCenterPListSave
                     MessageBoxImage.None);
                 // The cursor is reset on this early return too, or it would stay on the wait
                 // cursor.
-                Mouse.OverrideCursor = Cursors.Arrow;
+                Mouse.OverrideCursor = null;
                 return;
             }
 
@@ -712,7 +712,7 @@ namespace MCenterPListSave
             {
                 Process.Start("explorer.exe", "\"" + Setting.MCenterSongStrageFolder + "\"");
 
-                Mouse.OverrideCursor = Cursors.Arrow;
+                Mouse.OverrideCursor = null;
 
             }
             catch (Exception exception)
@@ -721,7 +721,7 @@ namespace MCenterPListSave
                     Setting.AppName,
                     MessageBoxButton.OK,
                     MessageBoxImage.None);
-                Mouse.OverrideCursor = Cursors.Arrow;
+                Mouse.OverrideCursor = null;
             }
 
         }
@@ -1029,9 +1029,8 @@ namespace MCenterPListSave
             try
             {
                 // The set holds full paths exactly as the enumeration returns them.
-                // HashSet<string> compares ordinally here, so a file that differs from a playlist
-                // name only in letter case is not seen as a clash.
-                targetFolder = new HashSet<string>(Directory.EnumerateFiles(saveFolder, "*." + extension, SearchOption.TopDirectoryOnly));
+                // Windows のファイル名は大文字小文字を区別しないので、比較も区別しない
+                targetFolder = new HashSet<string>(Directory.EnumerateFiles(saveFolder, "*." + extension, SearchOption.TopDirectoryOnly), StringComparer.OrdinalIgnoreCase);
             }
             catch (Exception e)
             {

@@ -137,9 +137,9 @@ namespace MCenterPListSave {
                         || songPathCode == SongPathType.RelativeWithoutMusic
                         || songPathCode == SongPathType.Original) {
 
-                        // Relative paths need the song to sit under the storage folder. The match
-                        // is an ordinal prefix test at index 0.
-                        if (eachSong.SongPath.IndexOf(Setting.MCenterSongStrageFolder) != 0) {
+                        // Relative paths need the song to sit under the storage folder, so the
+                        // prefix test includes the '\' after the folder name.
+                        if (eachSong.SongPath.IndexOf(Setting.MCenterSongStrageFolder.TrimEnd('\\') + "\\") != 0) {
                             songWriteResult.Append($"  相対パスに変換不能: {eachSong.SongPath}\n");
                             if (current.WriteComment && extinfStr != "") {
                                 playlistAllText.Append("#相対パスに変換不能 " + extinfStr + newLine);

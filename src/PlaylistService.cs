@@ -339,8 +339,8 @@ namespace MCenterPListSave
                         continue;
                     }
 
-                    //曲情報の各パーツを分類してtrackInfosに追加
-                    trackInfos.Add(trcId, new TrackInfo(artistIds.ToArray(), sTime, trcName, trcPath));
+                    //曲情報の各パーツを分類してtrackInfosに追加（同じ曲IDは後の更新された記録で上書き）
+                    trackInfos[trcId] = new TrackInfo(artistIds.ToArray(), sTime, trcName, trcPath);
                 }
                 catch (Exception)
                 { }
@@ -372,7 +372,7 @@ namespace MCenterPListSave
                         {
                             break;
                         }
-                        albumLogsInfos.Add(trackId2, albumId);
+                        albumLogsInfos[trackId2] = albumId;
                     }
                     // This counts the shared map across all albums, so after the first album with
                     // tracks it no longer skips albums that have none.
@@ -387,7 +387,7 @@ namespace MCenterPListSave
                     {
                         albumName = "";
                     }
-                    albumInfos.Add(albumId, albumName);
+                    albumInfos[albumId] = albumName;
                 }
                 catch (Exception)
                 { }
@@ -415,7 +415,7 @@ namespace MCenterPListSave
                     {
                         artistName = "";
                     }
-                    artistInfos.Add(artistId, artistName);
+                    artistInfos[artistId] = artistName;
                 }
                 catch (Exception)
                 { }
@@ -504,9 +504,9 @@ namespace MCenterPListSave
                     string trackTime = trackInfos[trackId].Minutes;
 
                     string invalidFlag;
-                    // Songs whose path does not start with the storage folder are flagged "外"; the
+                    // Songs whose path is not under the storage folder are flagged "外"; the
                     // match is case-sensitive.
-                    if (trackPath.IndexOf(Setting.MCenterSongStrageFolder) == 0)
+                    if (trackPath.IndexOf(Setting.MCenterSongStrageFolder.TrimEnd('\\') + "\\") == 0)
                     {
                         invalidFlag = "";
                     }

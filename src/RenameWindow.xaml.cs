@@ -27,6 +27,7 @@ namespace MCenterPListSave
             Owner = owner;
 
             SetNameOriginal = setName;
+            saveFlag = true;    //  前回ESCで閉じていても、今回の編集は保存する
             textBox.Text = setName;
             Left = point.X;
             Top = point.Y;

@@ -179,10 +179,7 @@ namespace MCenterPListSave {
         public Title title { get; set; }
         public Artist_0 artist { get; set; }
         public Genre genre { get; set; }
-        /// <summary>
-        /// Releasedate is referenced here, but the class declared below is Releasedate_0.
-        /// </summary>
-        public Releasedate releaseDate { get; set; }
+        public Releasedate_0 releaseDate { get; set; }
         public Registereddate registeredDate { get; set; }
     }
 
