@@ -536,9 +536,9 @@ namespace MCenterPListSave
                     MessageBoxImage.None);
 
             }
-            catch (Exception exption)
+            catch (Exception exception)
             {
-                CustomMsgBox.Show(this, Setting.AppName + "のパスが見つかりません。\n\n" + exption.Message,
+                CustomMsgBox.Show(this, Setting.AppName + "のパスが見つかりません。\n\n" + exception.Message,
                     Setting.AppName,
                     MessageBoxButton.OK,
                     MessageBoxImage.Asterisk);
@@ -839,7 +839,7 @@ namespace MCenterPListSave
             OverWrite overWrite;
             ValueSet current;
             Dictionary<string, string> AltFilenameDic = new Dictionary<string, string>();
-            List<(string plistName, string fullPath, List<SongInfo> songInfo)> playlistInfos;
+            List<(string plistName, string createTime, List<SongInfo> songInfo)> playlistInfos;
 
             // オプション情報の取得
             saveFolder = (string)savePlistComboBox.SelectedItem;
@@ -847,7 +847,7 @@ namespace MCenterPListSave
             // item order in FileOverWriteItems must match the enum's values.
             overWrite = (OverWrite)Enum.ToObject(typeof(OverWrite), fileOverWriteComboBox.SelectedIndex);
             current = MakeCurrentSet();
-            playlistInfos = new List<(string plistName, string fullPath, List<SongInfo> songInfo)>();
+            playlistInfos = new List<(string plistName, string createTime, List<SongInfo> songInfo)>();
 
             #region 保存前のエラーチェック群
             // チェックされたプレイリストがあるか調べる
@@ -973,7 +973,7 @@ namespace MCenterPListSave
         private async Task SavePlaylistSub(string saveFolder,
             OverWrite overWrite,
             ValueSet current,
-            List<(string plistName, string fullPath, List<SongInfo> songInfo)> playlistInfos,
+            List<(string plistName, string createTime, List<SongInfo> songInfo)> playlistInfos,
             Dictionary<string, string> AltFilenameDic)
         {
             #region プレイリスト保存の作業をする子スレッドの作成
@@ -1021,7 +1021,7 @@ namespace MCenterPListSave
         /// <param name="extension">拡張子</param>
         /// <param name="playlistInfos">保存するプレイリスト情報</param>
         private (Dictionary<string, string> altnames, string message) MakeAltPlaylistFilenames(
-            string saveFolder, string extension, List<(string plistName, string fullPath, List<SongInfo> songInfo)> playlistInfos)
+            string saveFolder, string extension, List<(string plistName, string createTime, List<SongInfo> songInfo)> playlistInfos)
         {
             Dictionary<string, string> altnames = new Dictionary<string, string>();
             HashSet<string> targetFolder;

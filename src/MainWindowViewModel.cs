@@ -570,12 +570,11 @@ namespace MCenterPListSave
             var playListService = new PlaylistService();
 
             // ローカル変数の宣言と代入
-            (string ups, bool isSucceeded) p = await Task.Run(() => { return playListService.GetPlaylists(progress); });
-            string me = p.ups;
+            (string message, bool isSucceeded) p = await Task.Run(() => { return playListService.GetPlaylists(progress); });
 
             if (p.isSucceeded == false)
             {
-                CustomMsgBox.Show(Application.Current.MainWindow, me + "\n\nアプリケーションを終了します。", Setting.AppName, MessageBoxButton.OK, MessageBoxImage.None);
+                CustomMsgBox.Show(Application.Current.MainWindow, p.message + "\n\nアプリケーションを終了します。", Setting.AppName, MessageBoxButton.OK, MessageBoxImage.None);
                 Setting.MustClose = true;
                 Application.Current.MainWindow.Close();
             }
@@ -585,9 +584,9 @@ namespace MCenterPListSave
                 PlaylistUnits = PlaylistService.PlaylistUnits;
 
                 // アラート文がある場合はmessageBoxで出力する
-                if (me != "")
+                if (p.message != "")
                 {
-                    CustomMsgBox.Show(Application.Current.MainWindow, me, Setting.AppName, MessageBoxButton.OK, MessageBoxImage.None);
+                    CustomMsgBox.Show(Application.Current.MainWindow, p.message, Setting.AppName, MessageBoxButton.OK, MessageBoxImage.None);
                 }
 
                 // 出力結果のステータス

@@ -21,7 +21,7 @@ namespace MCenterPListSave {
         /// <param name="AltFilenameDic"></param>
         /// <param name="progress"></param>
         /// <returns></returns>
-        public string SavePlaylistAsync(string saveFolder, OverWrite overWrite, ValueSet current, List<(string playlistName, string playlistMemo, List<SongInfo> songInfosPerPlaylist)> playlistInfos, Dictionary<string, string> AltFilenameDic, IProgress<string> progress) {
+        public string SavePlaylistAsync(string saveFolder, OverWrite overWrite, ValueSet current, List<(string playlistName, string createTime, List<SongInfo> songInfosPerPlaylist)> playlistInfos, Dictionary<string, string> AltFilenameDic, IProgress<string> progress) {
             var eachWriteResult = new StringBuilder();
             var playlistAllText = new StringBuilder();
             // Any value other than "LF" falls back to CRLF.
@@ -68,7 +68,7 @@ namespace MCenterPListSave {
             HashSet<string> totalReferredFolders = new HashSet<string>();
             HashSet<string> referredFolders = new HashSet<string>();
             int processCount = 0;
-            foreach (var hub in playlistInfos) {
+            foreach (var playlistInfo in playlistInfos) {
                 // イテレータ変数(プレイリスト毎ループ用)
                 List<SongInfo> songInfosPerPlaylist;
                 string playlistName;
@@ -81,8 +81,8 @@ namespace MCenterPListSave {
                 // Otherwise text and folders from the previous playlist would leak into this one.
                 songWriteResult.Clear();
                 referredFolders.Clear();
-                playlistName = hub.playlistName;
-                songInfosPerPlaylist = hub.songInfosPerPlaylist;
+                playlistName = playlistInfo.playlistName;
+                songInfosPerPlaylist = playlistInfo.songInfosPerPlaylist;
                 playlistAllText.Clear();
                 playlistAllText.Append("#EXTM3U" + newLine);
                 int validSongCount = 0;
@@ -114,22 +114,22 @@ namespace MCenterPListSave {
 
                     if (songPathCode == SongPathType.Raw) {
                         // 曲ファイルパスの区切り文字を設定に合わせて切り替え
-                        (string replaced, string slashedFolderPath, string trah) colonized = ChangeYenToSlash(eachSong.SongPath, current.FolderSeparator, true);
+                        (string replaced, string slashedFolderPath, string error) converted = ChangeYenToSlash(eachSong.SongPath, current.FolderSeparator, true);
 
-                        // A non-empty trah marks a path that failed conversion. With WriteComment
+                        // A non-empty error marks a path that failed conversion. With WriteComment
                         // on, it is emitted only as '#' comment lines, so players ignore it.
-                        if (colonized.trah != "") {
-                            songWriteResult.Append($"  {colonized.trah}: {eachSong.SongPath}\n");
+                        if (converted.error != "") {
+                            songWriteResult.Append($"  {converted.error}: {eachSong.SongPath}\n");
                             if (current.WriteComment && extinfStr != "") {
-                                playlistAllText.Append("#" + colonized.trah + " " + extinfStr + newLine);
+                                playlistAllText.Append("#" + converted.error + " " + extinfStr + newLine);
                             }
                             if (current.WriteComment) {
-                                playlistAllText.Append("#" + colonized.trah + " " + eachSong.SongPath + newLine);
+                                playlistAllText.Append("#" + converted.error + " " + eachSong.SongPath + newLine);
                             }
                         }
                         else {
                             if (extinfStr != "") { playlistAllText.Append(extinfStr + newLine); }
-                            playlistAllText.Append(colonized.replaced + newLine);
+                            playlistAllText.Append(converted.replaced + newLine);
                             validSongCount++;
                         }
                     }
@@ -150,23 +150,23 @@ namespace MCenterPListSave {
                         }
                         else {
                             string relativePath = GetRelativePath(eachSong.SongPath, songPathCode, adjustedOriginalPath, current.CappedSeparator);
-                            (string replaced, string slashedFolderPath, string trah) colonized = ChangeYenToSlash(relativePath, current.FolderSeparator, false);
-                            if (colonized.trah != "") {
-                                songWriteResult.Append($"  {colonized.trah}: {relativePath}\n");
+                            (string replaced, string slashedFolderPath, string error) converted = ChangeYenToSlash(relativePath, current.FolderSeparator, false);
+                            if (converted.error != "") {
+                                songWriteResult.Append($"  {converted.error}: {relativePath}\n");
                                 if (current.WriteComment && extinfStr != "") {
-                                    playlistAllText.Append("#" + colonized.trah + " " + extinfStr + newLine);
+                                    playlistAllText.Append("#" + converted.error + " " + extinfStr + newLine);
                                 }
                                 if (current.WriteComment) {
-                                    playlistAllText.Append("#" + colonized.trah + " " + relativePath + newLine);
+                                    playlistAllText.Append("#" + converted.error + " " + relativePath + newLine);
                                 }
                             }
                             else {
                                 if (extinfStr != "") { playlistAllText.Append(extinfStr + newLine); }
-                                playlistAllText.Append(colonized.replaced + newLine);
+                                playlistAllText.Append(converted.replaced + newLine);
                                 validSongCount++;
                                 // Only successfully converted relative paths add folders. Raw
                                 // paths never feed the reference list.
-                                referredFolders.Add(colonized.slashedFolderPath ?? "");
+                                referredFolders.Add(converted.slashedFolderPath ?? "");
                             }
                         }
                     }
@@ -327,7 +327,7 @@ namespace MCenterPListSave {
         /// <param name="separator"></param>
         /// <param name="isAbsolutePath"></param>
         /// <returns>(置換後のファイルパス, 参照フォルダ, 失敗のときはエラー概要)</returns>
-        private (string replaced, string slashedFolderPath, string trah) ChangeYenToSlash(string sourcePath, string separator, bool isAbsolutePath) {
+        private (string replaced, string slashedFolderPath, string error) ChangeYenToSlash(string sourcePath, string separator, bool isAbsolutePath) {
             if (isAbsolutePath) {//絶対パス
                 if (separator == @"\") {
                     // Absolute paths never report a folder, so they are not added to the

@@ -11,7 +11,7 @@ namespace MCenterPListSave
 {
     public class PlaylistService
     {
-        public static List<(string plistName, string fullPath, List<SongInfo> songInfo)> PlaylistInfos; //プレイリスト情報（プレイリスト名, 作成日, 曲情報リスト）
+        public static List<(string plistName, string createTime, List<SongInfo> songInfo)> PlaylistInfos; //プレイリスト情報（プレイリスト名, 作成日, 曲情報リスト）
         public static ObservableCollection<PlaylistUnit> PlaylistUnits;  //表示用プレイリストのリスト
         public static int ArtistMaxCount = 3;   //曲ごとに表示する最大アーティスト数
 
@@ -76,15 +76,15 @@ namespace MCenterPListSave
             // Each record ends with "}" then a line break; the split consumes the brace, so every
             // piece gets "}" appended before parsing. A "}" followed by a newline inside a record
             // would also split it, and such pieces fail to parse and are dropped.
-            var regExplitLog = new Regex(@"\} *(\r\n|\n|\r) *", RegexOptions.Compiled | RegexOptions.Singleline | RegexOptions.ExplicitCapture);
+            var regSplitLog = new Regex(@"\} *(\r\n|\n|\r) *", RegexOptions.Compiled | RegexOptions.Singleline | RegexOptions.ExplicitCapture);
 
             // Only the playlist text gets "$$date" rewritten to "date", because the creation date
             // is read later as createdAt.date; the other files are split unchanged.
             sPlaylist = regDateStrAfterCut.Replace(sPlaylist, "date");
-            sLogs = regExplitLog.Split(sPlaylist);
-            sTracks = regExplitLog.Split(sTrack);
-            sAlbums = regExplitLog.Split(sAlbum);
-            sArtists = regExplitLog.Split(sArtist);
+            sLogs = regSplitLog.Split(sPlaylist);
+            sTracks = regSplitLog.Split(sTrack);
+            sAlbums = regSplitLog.Split(sAlbum);
+            sArtists = regSplitLog.Split(sArtist);
 
             foreach (var sel in sLogs)
             {

@@ -177,9 +177,9 @@ namespace MCenterPListSave {
 
     public class Params {
         public Title title { get; set; }
-        public Artist_0 artist { get; set; }
+        public Artist1 artist { get; set; }
         public Genre genre { get; set; }
-        public Releasedate_0 releaseDate { get; set; }
+        public Releasedate1 releaseDate { get; set; }
         public Registereddate registeredDate { get; set; }
     }
 
@@ -188,7 +188,7 @@ namespace MCenterPListSave {
         public int sortOrder { get; set; }
     }
 
-    public class Artist_0 {
+    public class Artist1 {
         public int width { get; set; }
         public int sortOrder { get; set; }
     }
@@ -198,7 +198,7 @@ namespace MCenterPListSave {
         public int sortOrder { get; set; }
     }
 
-    public class Releasedate_0 {
+    public class Releasedate1 {
         public float width { get; set; }
         public int sortOrder { get; set; }
     }
