@@ -263,7 +263,7 @@ namespace MCenterPListSave
             //  ListBoxで該当セットが選択されているようにする。ListBox.selectedItemがフォーカスされているようにする。スクロールさせる
             valueSetListBox.SelectedIndex = index - 1;
             ((ListBoxItem)valueSetListBox.SelectedItem).Focus();
-            valueSetListBox.ScrollIntoView((ListBoxItem)valueSetListBox.SelectedItem);
+            valueSetListBox.ScrollIntoView(valueSetListBox.SelectedItem);
         }
 
         //  MoveDownメゾッド
@@ -293,7 +293,7 @@ namespace MCenterPListSave
             //  ListBoxで該当セットが選択されているようにする。ListBox.selectedItemがフォーカスされているようにする。スクロールさせる
             valueSetListBox.SelectedIndex = index + 1;
             ((ListBoxItem)valueSetListBox.SelectedItem).Focus();
-            valueSetListBox.ScrollIntoView((ListBoxItem)valueSetListBox.SelectedItem);
+            valueSetListBox.ScrollIntoView(valueSetListBox.SelectedItem);
         }
 
         //  コンテクストメニューで「名前の変更」が選択されたとき
@@ -394,7 +394,7 @@ namespace MCenterPListSave
 				e.Handled = true;
 				// Pressing or releasing Shift puts focus back on the selected item so arrow keys
 				// act on it rather than scrolling the list.
-				if ((ListBoxItem)valueSetListBox.SelectedItem != null)
+				if (valueSetListBox.SelectedItem != null)
 				{
 					((ListBoxItem)valueSetListBox.SelectedItem).Focus();
 				}
@@ -409,7 +409,7 @@ namespace MCenterPListSave
                 //  バグとしか考えられないが、あるときまでは問題が起こらなかった。対処方法は下記のようにフォーカスを戻すこと
                 //  本当に気に入らない、納得できない
                 e.Handled = true;
-                if ((ListBoxItem)valueSetListBox.SelectedItem != null)
+                if (valueSetListBox.SelectedItem != null)
                 {
                     ((ListBoxItem)valueSetListBox.SelectedItem).Focus();
                 }

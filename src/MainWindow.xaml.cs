@@ -564,7 +564,7 @@ namespace MCenterPListSave
         {
             // The current set has an empty name. It is only a snapshot of the options and is not
             // stored as a named set.
-            ValueSet valueSet = new ValueSet("",
+            return new ValueSet("",
                     string.Copy((string)extensionComboBox.SelectedItem),
                     string.Copy((string)textCodingComboBox.SelectedItem),
                     string.Copy((string)newLineMarkComboBox.SelectedItem),
@@ -574,7 +574,6 @@ namespace MCenterPListSave
                     string.Copy(originalPathTextBox.Text),
                     string.Copy((string)folderSeparatorComboBox.SelectedItem),
                     (bool)cappedSeparator.IsChecked);
-            return valueSet;
         }
         #endregion
 
@@ -845,7 +844,7 @@ namespace MCenterPListSave
             saveFolder = (string)savePlistComboBox.SelectedItem;
             // The selected index of the overwrite combo box is cast straight to OverWrite. The
             // item order in FileOverWriteItems must match the enum's values.
-            overWrite = (OverWrite)Enum.ToObject(typeof(OverWrite), fileOverWriteComboBox.SelectedIndex);
+            overWrite = (OverWrite)fileOverWriteComboBox.SelectedIndex;
             current = MakeCurrentSet();
             playlistInfos = new List<(string plistName, string createTime, List<SongInfo> songInfo)>();
 
@@ -990,7 +989,7 @@ namespace MCenterPListSave
                 await Task.Run(() => saveService.SavePlaylistAsync(saveFolder, overWrite, current, playlistInfos, AltFilenameDic, progress));
             // An empty result is not expected from the save service and is only reported. The log
             // window is still rebuilt from it.
-            if (loggerMsg is "")
+            if (loggerMsg == "")
             {   //論理上は絶対ない
                 CustomMsgBox.Show(this, "起こり得ないエラー", Setting.AppName, MessageBoxButton.OK, MessageBoxImage.None);
             }

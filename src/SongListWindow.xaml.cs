@@ -54,7 +54,7 @@ namespace MCenterPListSave
             {
                 WindowState = WindowState.Normal;
             }
-            ParameterService.pStrage.SongListWindowRect = new ValueTuple<double, double, double, double>(Left, Top, Width, Height);
+            ParameterService.pStrage.SongListWindowRect = (Left, Top, Width, Height);
             // ActualWidth is saved, not Width, because a column sized to its content has Width
             // NaN, which would not restore a usable width.
             ParameterService.pStrage.IsManagedPathCol_Width = this.isManagedPathCol.ActualWidth;
