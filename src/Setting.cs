@@ -35,7 +35,7 @@ namespace MCenterPListSave
         /// </summary>
         public static string MCenterSongStrageFolder = "";
         // Music Center for PCの、曲ファイルの保管場所特定のための定数
-        // mcendb.json のあるフォルダ
+        // playlists.db, tracks.db, albums.db, artists.db のあるフォルダ
         public static string MCenterDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
             @"Sony\Music Center\db\");
         // registry.json のあるフォルダ
